@@ -108,7 +108,8 @@ namespace FistVR {
 			if (i < 0 || i >= m_displayedClasses.Count) return;
 			var roundClass = m_displayedClasses[i];
 			var unlocked = M.UnlockedClassesByType[m_curAmmoType];
-			if (AM.GetCostByClass(m_curAmmoType, roundClass) < 1 || unlocked.Contains(roundClass)) {
+			var cost = AM.GetCostByClass(m_curAmmoType, roundClass);
+			if (cost < 1 || unlocked.Contains(roundClass)) {
 				m_selectedClass = i;
 				m_confirmingClass = -1;
 			} else if (i == m_confirmingClass) {
@@ -119,7 +120,7 @@ namespace FistVR {
 				m_numTokensSelected = 0;
 			} else {
 				m_confirmingClass = i;
-				m_numTokensSelected = AM.GetCostByClass(m_curAmmoType, roundClass);
+				m_numTokensSelected = cost;
 			}
 			RefreshDisplayWithType(m_curAmmoType, m_confirmingClass >= 0);
 		}

@@ -106,8 +106,7 @@ namespace UnityEngine {
 		public Vector3 position {
 			get {
 				if (parent == null) return localPosition;
-				var p = parent.position;
-				return new Vector3(p.x + localPosition.x, p.y + localPosition.y, p.z + localPosition.z);
+				return parent.position + localPosition;
 			}
 		}
 
@@ -134,7 +133,7 @@ namespace UnityEngine {
 		public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child) {
 			var offset = new Vector3(0, 0, 0);
 			for (var t = child; t != null && t != root; t = t.parent) {
-				offset = new Vector3(offset.x + t.localPosition.x, offset.y + t.localPosition.y, offset.z + t.localPosition.z);
+				offset = offset + t.localPosition;
 			}
 			var size = child is RectTransform rect ? rect.sizeDelta : new Vector2(0, 0);
 			return new Bounds(offset, new Vector3(size.x, size.y, 0));
@@ -189,6 +188,10 @@ namespace UnityEngine {
 			this.x = x;
 			this.y = y;
 			this.z = z;
+		}
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) {
+			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		}
 	}
 
