@@ -115,12 +115,12 @@ namespace TnH_Ammo_Pages {
 					text.text = "";
 					continue;
 				}
-				var type = classes[index];
-				var name = AM.STypeDic[this.type][type].Name;
-				var cost = AM.GetCostByClass(this.type, type);
+				var roundClass = classes[index];
+				var name = AM.STypeDic[type][roundClass].Name;
+				var cost = AM.GetCostByClass(type, roundClass);
 				// Free or unlocked classes are selectable. Others show a confirm prompt if they
 				// await confirmation, and otherwise a buy prompt with their cost.
-				if (cost < 1 || unlocked.Contains(type)) {
+				if (cost < 1 || unlocked.Contains(roundClass)) {
 					image.sprite = index == selected ? reloader.Sprite_Arrow : reloader.Sprite_Select;
 					text.text = index == selected ? "[Selected] " + name : name;
 				} else if (index == confirming) {
@@ -168,28 +168,28 @@ namespace TnH_Ammo_Pages {
 
 			// The buttons
 			for (var i = 0; i < buttons.Length; i++) {
-				var data = new GameObject(
+				var buttonObject = new GameObject(
 					i == 0 ? "Previous page" : i == NextSlot ? "Next page" : "Page number",
 					typeof(RectTransform), typeof(UI.Image)
 				);
-				data.layer = lastButton.gameObject.layer;
-				data.transform.SetParent(footer, false);
-				var image = data.GetComponent<UI.Image>();
+				buttonObject.layer = lastButton.gameObject.layer;
+				buttonObject.transform.SetParent(footer, false);
+				var image = buttonObject.GetComponent<UI.Image>();
 				image.rectTransform.sizeDelta = new Vector2(size, size);
-				var outline = data.AddComponent<UI.Outline>();
+				var outline = buttonObject.AddComponent<UI.Outline>();
 				outline.effectColor = Color.white;
 				outline.effectDistance = new Vector2(3, -3);
 				// Arrow or caption text
 				if (i == 0 || i == NextSlot) {
 					var arrow = new GameObject("Arrow", typeof(RectTransform), typeof(UI.Image)).GetComponent<UI.Image>();
-					arrow.transform.SetParent(data.transform, false);
+					arrow.transform.SetParent(buttonObject.transform, false);
 					arrow.sprite = reloader.Sprite_Arrow;
 					arrow.rectTransform.sizeDelta = new Vector2(size * 0.9f, size * 0.56f);
 					if (i == 0) arrow.transform.localRotation = Quaternion.Euler(0, 0, 180);
 					arrow.raycastTarget = false;
 				} else {
 					var caption = new GameObject("Caption", typeof(RectTransform), typeof(UI.Text)).GetComponent<UI.Text>();
-					caption.transform.SetParent(data.transform, false);
+					caption.transform.SetParent(buttonObject.transform, false);
 					caption.rectTransform.sizeDelta = image.rectTransform.sizeDelta;
 					caption.font = reloader.AmmoTypeField.font;
 					caption.fontStyle = FontStyle.Bold; // Provides contrast with the token buttons' thin sans-serif
@@ -199,16 +199,16 @@ namespace TnH_Ammo_Pages {
 					caption.raycastTarget = false;
 				}
 				// Collider so the pointer can hit the button
-				var collider = data.AddComponent<BoxCollider>();
+				var collider = buttonObject.AddComponent<BoxCollider>();
 				// A Z Size that fits the token button exactly (yes X Y are local but UI stuff is all different)
 				collider.size = new Vector3(size, size, colliderThickness);
 				collider.isTrigger = true;
 				// And the button itself
-				var button = data.AddComponent<FVRPointableButton>();
+				var button = buttonObject.AddComponent<FVRPointableButton>();
 				button.Image = image;
 				button.ColorSelected = new Color32(74, 135, 185, 255);
 				button.MaxPointingRange = lastButton.MaxPointingRange;
-				button.Button = data.AddComponent<UI.Button>();
+				button.Button = buttonObject.AddComponent<UI.Button>();
 				button.Button.transition = Selectable.Transition.None;
 				var slot = i; // Necessary to add a slot-specific event to each
 				// The listener reads targets at click time, so SetButton can retarget a slot
