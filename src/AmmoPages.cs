@@ -237,7 +237,7 @@ namespace TnH_Ammo_Pages {
 			}
 			// With 10 pages, half is 4, so the arrows sit four spacings from center whatever the
 			// slot count; with 3 pages, it is 2.
-			var half = ((Math.Min(pageCount, MaxNumbers) + 1) / 2f); // Distance from center to edge arrow buttons
+			var half = (Math.Min(pageCount, MaxNumbers) + 1) / 2f; // Distance from center to edge arrow buttons
 			SetButton(0, -half, page - 1); // The arrows
 			SetButton(NextSlot, +half, page + 1);
 			// Centers the numbers: 7 slots sit at -3 to 3, and 6 slots at -2.5 to 2.5.
